@@ -1,0 +1,7 @@
+namespace SSOGlobalFlags {
+    /// <summary>
+    /// Declares no members, so instances carry no state.
+    /// </summary>
+    public class GlobalFlag {
+    }
+}
