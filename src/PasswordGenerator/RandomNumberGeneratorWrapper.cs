@@ -11,7 +11,7 @@ namespace PasswordGenerator
 		public RandomNumberGeneratorWrapper(int seed)
 		{
 			unsafe {
-				RandomSourceState* rng = (RandomSourceState*) Marshal.AllocHGlobal(sizeof(RandomSourceState)).ToPointer();
+				RNG* rng = (RNG*) Marshal.AllocHGlobal(sizeof(RNG)).ToPointer();
 				if (rng != null) {
 					// If native init throws, the raw buffer is freed before rethrowing, so a
 					// failed construction leaks nothing.
