@@ -184,7 +184,13 @@ internal partial class Module1
 	public static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
 	[SuppressUnmanagedCodeSecurity]
-	public static extern unsafe ATL.ai* GeneratePasswordGenerate(GeneratePassword* p0, ATL.ai* p1, sbyte* p2);
+	public static unsafe ATL.ai* GeneratePasswordGenerate(GeneratePassword* p0, ATL.ai* p1, sbyte* p2)
+	{
+		// The result is a new ANSI buffer that the caller frees.
+		string password = GeneratePasswordText(p0, Marshal.PtrToStringAnsi(new IntPtr(p2)) ?? "");
+		*(sbyte**)p1 = (sbyte*)Marshal.StringToHGlobalAnsi(password).ToPointer();
+		return p1;
+	}
 
 	[SuppressUnmanagedCodeSecurity]
 	public static unsafe void GeneratePasswordDestroy(GeneratePassword* p0)

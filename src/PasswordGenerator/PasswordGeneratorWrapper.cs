@@ -58,6 +58,23 @@ namespace PasswordGenerator
 			get { return m_password; }
 		}
 
+		/// <summary>
+		/// Generates a new Password under the rules. The one before it is passed on as the
+		/// previous password, which the rules may forbid repeating.
+		/// </summary>
+		public void Generate() {
+			unsafe {
+				ATL.ai result;
+				result.m_pszData = null;
+				using (SSOInterop.AutoConvert previous = new SSOInterop.AutoConvert(m_previous))
+					Module1.GeneratePasswordGenerate(m_genPswd, &result, previous);
+				using (SSOInterop.AutoConvert password = new SSOInterop.AutoConvert(result.m_pszData))
+					m_password = password;
+				Marshal.FreeHGlobal(new IntPtr(result.m_pszData));
+				m_previous = m_password;
+			}
+		}
+
 		PasswordRulesWrapper m_rules;
 		RandomNumberGeneratorWrapper m_rng;
 		string m_password;
