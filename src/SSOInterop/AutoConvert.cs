@@ -13,6 +13,7 @@ namespace SSOInterop
 		{
 			m_str = str;
 			m_psz = (sbyte*)Marshal.StringToHGlobalAnsi(str).ToPointer();
+			m_owned = true;
 		}
 
 		unsafe public AutoConvert(sbyte* psz)
@@ -24,7 +25,7 @@ namespace SSOInterop
 
 		unsafe void force_cleanup()
 		{
-			if (m_str == null)
+			if (m_owned)
 			{
 				sbyte* tmp = m_psz;
 				if (tmp != null)
@@ -59,5 +60,6 @@ namespace SSOInterop
 
 		String m_str;
 		unsafe sbyte* m_psz;
+		bool m_owned;
 	}
 }
