@@ -574,7 +574,7 @@ internal partial class Module1
 
 	internal static unsafe void ConsoleSupportHelperDestroy(CConsoleSupportHelper* h)
 	{
-		DelayLoadHelperDestroy((cb*)h);
+		DelayLoadHelperDestroy((DelayLoadHelper*)h);
 	}
 
 	[SpecialName]
@@ -592,12 +592,12 @@ internal partial class Module1
 		return h;
 	}
 
-	internal static unsafe void DelayLoadHelperDestroy(cb* h)
+	internal static unsafe void DelayLoadHelperDestroy(DelayLoadHelper* h)
 	{
 		DelayLoadHelperUnload(h);
 	}
 
-	internal static unsafe int DelayLoadHelperUnload(cb* h)
+	internal static unsafe int DelayLoadHelperUnload(DelayLoadHelper* h)
 	{
 		int result = 0;
 		if (pl != null)
@@ -1043,7 +1043,7 @@ internal partial class Module1
 
 	internal static unsafe void* PasswordRulesDelete(PasswordRules* h, uint s)
 	{
-		adu(h);
+		PasswordRulesDestroy(h);
 		if ((s & 1u) != 0)
 		{
 			delete(h);

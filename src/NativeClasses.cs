@@ -12,6 +12,6 @@ internal struct CConsoleSupportHelper
 {
 }
 
-internal struct cb
+internal struct DelayLoadHelper
 {
 }

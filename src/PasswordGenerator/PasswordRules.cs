@@ -33,7 +33,7 @@ public struct PasswordRules
 	/// </summary>
 	public unsafe void cleanup() {
 		fixed (PasswordRules* h = &this)
-			Module1.adu(h);
+			Module1.PasswordRulesDestroy(h);
 	}
 }
 
@@ -49,7 +49,7 @@ public enum PasswordRulesAlphaType
 
 internal partial class Module1
 {
-	internal static unsafe void adu(PasswordRules* h)
+	internal static unsafe void PasswordRulesDestroy(PasswordRules* h)
 	{
 		// The block holds only numbers and flags, so the destructor has nothing to release.
 	}
