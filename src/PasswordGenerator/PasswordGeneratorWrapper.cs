@@ -15,7 +15,7 @@ namespace PasswordGenerator
 			GeneratePassword* gp = (GeneratePassword*) Marshal.AllocHGlobal(sizeof(GeneratePassword)).ToPointer();
 			if (gp != null) {
 				try {
-					m_genPswd = (GeneratePassword*) gp->init(m_rules.Rules, m_rng.Rng);
+					m_genPswd = gp->init(m_rules.Rules, m_rng.Rng);
 				} catch {
 					Marshal.FreeHGlobal(new IntPtr(gp));
 					throw;

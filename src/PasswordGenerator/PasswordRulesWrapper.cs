@@ -19,7 +19,7 @@ namespace PasswordGenerator
 					// If init throws, the raw buffer is freed and the exception is rethrown, so
 					// nothing stays allocated.
 					try {
-						m_rules = (PasswordRules*) ptr->init();
+						m_rules = ptr->init();
 					} catch {
 						Marshal.FreeHGlobal(new IntPtr(ptr));
 						throw;

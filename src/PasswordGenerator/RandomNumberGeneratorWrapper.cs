@@ -16,7 +16,7 @@ namespace PasswordGenerator
 					// If native init throws, the raw buffer is freed before rethrowing, so a
 					// failed construction leaks nothing.
 					try {
-						m_rng = (IRandomNumberGenerator*) rng->init(seed);
+						m_rng = rng->init(seed);
 					} catch {
 						Marshal.FreeHGlobal(new IntPtr(rng));
 						throw;

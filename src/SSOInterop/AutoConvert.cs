@@ -35,12 +35,12 @@ namespace SSOInterop
 
 		unsafe public static implicit operator sbyte*(AutoConvert arg)
 		{
-			return ((SSOInterop.AutoConvert)(arg)).m_psz;
+			return arg.m_psz;
 		}
 
 		public static implicit operator String(AutoConvert arg)
 		{
-			return ((SSOInterop.AutoConvert)(arg)).m_str;
+			return arg.m_str;
 		}
 
 		/// <summary>
