@@ -70,85 +70,85 @@ namespace PasswordGenerator
 		unsafe public int MaxLen {
 			// These properties are write-only and have no getters. Each setter dereferences
 			// m_rules, which is null after Dispose or after a null allocation.
-			set { *(&m_rules->max_len) = value; }
+			set { m_rules->max_len = value; }
 		}
 
 		unsafe public int MinLen {
-			set { *(&m_rules->min_len) = value; }
+			set { m_rules->min_len = value; }
 		}
 
 		unsafe public int MinUppercaseLen {
-			set { *(&m_rules->min_uppercase_len) = value; }
+			set { m_rules->min_uppercase_len = value; }
 		}
 
 		unsafe public int MinLowercaseLen {
-			set { *(&m_rules->min_lowercase_len) = value; }
+			set { m_rules->min_lowercase_len = value; }
 		}
 
 
 		unsafe public int MaxNumericLen {
-			set { *(&m_rules->max_numeric_len) = value; }
+			set { m_rules->max_numeric_len = value; }
 		}
 
 		unsafe public int MinNumericLen {
-			set { *(&m_rules->min_numeric_len) = value; }
+			set { m_rules->min_numeric_len = value; }
 		}
 
 		unsafe public int MaxSpecialLen {
-			set { *(&m_rules->max_special_len) = value; }
+			set { m_rules->max_special_len = value; }
 		}
 
 		unsafe public int MinSpecialLen {
-			set { *(&m_rules->min_special_len) = value; }
+			set { m_rules->min_special_len = value; }
 		}
 
 		unsafe public int MaxOccurrence {
-			set { *(&m_rules->max_occurrence) = value; }
+			set { m_rules->max_occurrence = value; }
 		}
 
 		unsafe public int MaxAdjacent {
-			set { *(&m_rules->max_adjacent) = value; }
+			set { m_rules->max_adjacent = value; }
 		}
 
 
 		unsafe public PasswordRulesAlphaType AlphaType {
-			set { *(&m_rules->alpha_type) = value; }
+			set { m_rules->alpha_type = value; }
 		}
 
 		unsafe public bool AllowNumeric {
-			set { *(&m_rules->allow_numeric) = value; }
+			set { m_rules->allow_numeric = value; }
 		}
 
 		unsafe public bool AllowSpecial {
-			set { *(&m_rules->allow_special) = value; }
+			set { m_rules->allow_special = value; }
 		}
 		
 		unsafe public bool NumericStart {
-			set { *(&m_rules->numeric_start) = value; }
+			set { m_rules->numeric_start = value; }
 		}
 
 		unsafe public bool NumericEnd {
-			set { *(&m_rules->numeric_end) = value; }
+			set { m_rules->numeric_end = value; }
 		}
 
 		unsafe public bool SpecialStart {
-			set { *(&m_rules->special_start) = value; }
+			set { m_rules->special_start = value; }
 		}
 
 		unsafe public bool SpecialEnd {
-			set { *(&m_rules->special_end) = value; }
+			set { m_rules->special_end = value; }
 		}
 
 		unsafe public bool NotSameAsPrevious {
-			set { *(&m_rules->not_same_as_prev) = value; }
+			set { m_rules->not_same_as_prev = value; }
 		}
 
 		unsafe public bool LimitNumSameCharsAP {
-			set { *(&m_rules->limit_num_same_chars_ap) = value; }
+			set { m_rules->limit_num_same_chars_ap = value; }
 		}
 
 		unsafe public int MaxNumSameCharsAP {
-			set { *(&m_rules->max_num_same_chars_ap) = value; }
+			set { m_rules->max_num_same_chars_ap = value; }
 		}
 
 		unsafe PasswordRules* m_rules;
