@@ -30,7 +30,7 @@ internal partial class Module1
 			throw new ArgumentException($"MaxLen ({r->max_len}) is below 1.");
 		if (r->min_len > r->max_len)
 			throw new ArgumentException($"MinLen ({r->min_len}) is above MaxLen ({r->max_len}).");
-		for (int c = 0; c < 4; c++)
+		for (int c = 0; c < passwordClasses.Length; c++)
 		{
 			string name = passwordClassNames[c];
 			if (min[c] > 0 && !allowed[c])
@@ -57,14 +57,14 @@ internal partial class Module1
 		// Each class's minimum first; every other position draws from all the characters of the
 		// classes that are allowed and below their maximum.
 		List<int> classes = new List<int>();
-		int[] count = new int[4];
-		for (int c = 0; c < 4; c++)
+		int[] count = new int[passwordClasses.Length];
+		for (int c = 0; c < passwordClasses.Length; c++)
 			for (int i = 0; i < min[c]; i++, count[c]++)
 				classes.Add(c);
 		while (classes.Count < length)
 		{
-			bool[] open = Enumerable.Range(0, 4).Select(c => allowed[c] && (max[c] <= 0 || count[c] < max[c])).ToArray();
-			int v = PasswordDraw(rng, Enumerable.Range(0, 4).Where(c => open[c]).Sum(c => passwordClasses[c].Length));
+			bool[] open = Enumerable.Range(0, passwordClasses.Length).Select(c => allowed[c] && (max[c] <= 0 || count[c] < max[c])).ToArray();
+			int v = PasswordDraw(rng, Enumerable.Range(0, passwordClasses.Length).Where(c => open[c]).Sum(c => passwordClasses[c].Length));
 			int k = 0;
 			for (; !open[k] || v >= passwordClasses[k].Length; k++)
 				if (open[k])
